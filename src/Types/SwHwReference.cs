@@ -1,0 +1,9 @@
+namespace Types
+{
+    public struct SwHwReference
+    {
+        public string Device;
+        public string EAE;
+    }
+
+}

@@ -1,0 +1,4 @@
+namespace Update_700P
+{
+    public delegate void ButtonClickedHandler(object sender, MsgClickedArgs e);
+}

@@ -1,0 +1,10 @@
+namespace Update_700P
+{
+    public enum MsgResult
+    {
+        mbOK,
+        mbCancel,
+        mbYes,
+        mbNo
+    };
+}
