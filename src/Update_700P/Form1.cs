@@ -1,9 +1,7 @@
-using Extensions;
 using System;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using Result500;
 using UpdateErrorCode = System.UInt32;
 using System.Globalization;
 using System.Threading;
@@ -576,7 +574,7 @@ namespace Update_700P
 
                 UpdateProcess.Result rv_Result = await Task.Run(() => UpdateTask(progress));
 
-                lastProcessResult = rv_Result == UpdateProcess.Result.Success;
+                lastProcessResult = rv_Result == UpdateProcess.Result.Ok;
 
                 SetNextUpdateState();
             }
@@ -642,7 +640,7 @@ namespace Update_700P
             else
             {
                 UpdateProcess.Result rv_Result = process.ConnectBootLoader(portName);
-                if (rv_Result == UpdateProcess.Result.Success)
+                if (rv_Result == UpdateProcess.Result.Ok)
                 {
                     this._registerData = process.RegisterData;
                     process.DisconnectBootloader();
@@ -660,7 +658,7 @@ namespace Update_700P
                 for (int i = 0; i < numberOfDevices; i++)
                 {
                     UpdateProcess.Result rv_Result = process.ConnectBootLoader(i.ToString());
-                    if (rv_Result == UpdateProcess.Result.Success)
+                    if (rv_Result == UpdateProcess.Result.Ok)
                     {
                         this._registerData = process.RegisterData;
                         process.DisconnectBootloader();
@@ -678,7 +676,7 @@ namespace Update_700P
             foreach(var item in Ports)
             {
                 UpdateProcess.Result rv_Result = process.ConnectBootLoader(item);
-                if (rv_Result == UpdateProcess.Result.Success)
+                if (rv_Result == UpdateProcess.Result.Ok)
                 {
                     this._registerData = process.RegisterData;
                     process.DisconnectBootloader();
@@ -706,7 +704,7 @@ namespace Update_700P
                 {
                     Thread.CurrentThread.Priority = ThreadPriority.AboveNormal;
                     rv_Result = process.ConnectBootLoader(portName);
-                    if (rv_Result == UpdateProcess.Result.Success)
+                    if (rv_Result == UpdateProcess.Result.Ok)
                     {
                         rv_Result = process.WriteSrecFile(fileName);
                         process.DisconnectBootloader();

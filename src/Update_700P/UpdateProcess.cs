@@ -2,7 +2,6 @@ using System;
 using SRec;
 using Isp;
 using Types;
-using TaskHandler;
 using System.Collections.Generic;
 using System.IO;
 
@@ -110,7 +109,7 @@ namespace Update_700P
                 // start bootloader (=> present device request)
                 if (IsComPortOpen)
                 {
-                    if (ispMaster.InitProgrammingMode() == IspCommError.SUCCESS)
+                    if (ispMaster.InitProgrammingMode() == IspMaster.IspResult.ISP_RES_OK)
                     {
                         IsBootloaderStarted = true;
                         result = _loadBootloaderInfo();    // read bootloader info
@@ -175,11 +174,11 @@ namespace Update_700P
                 return result;
 
             byte[] version = new byte[500];
-            if (ispMaster.GetBootloaderVersion(ref version) == IspCommError.SUCCESS)
+            if (ispMaster.GetBootloaderVersion(ref version) == IspMaster.IspResult.ISP_RES_OK)
             {
                 Bootloader.Version = System.Text.Encoding.ASCII.GetString(version, 0, 11).TrimEnd('\0');
                 SecFlashArea secArea = new SecFlashArea();
-                if (ispMaster.GetSecureFlashArea(ref secArea) == IspCommError.SUCCESS)
+                if (ispMaster.GetSecureFlashArea(ref secArea) == IspMaster.IspResult.ISP_RES_OK)
                 {
                     Bootloader.SecArea = secArea;
                     result = Result.Ok;
@@ -206,7 +205,7 @@ namespace Update_700P
             int length = 125;
 
             byte[] deviceData = new byte[length];
-            if (ispMaster.ReadFromFlashMemory(deviceData, dataReadAddress, length) == IspCommError.SUCCESS)
+            if (ispMaster.ReadFromFlashMemory(deviceData, dataReadAddress, length) == IspMaster.IspResult.ISP_RES_OK)
             {
                 BinaryReader reader = new BinaryReader(new MemoryStream(deviceData));
                 _deviceInfo.VendorID = reader.ReadUInt32();
@@ -236,7 +235,7 @@ namespace Update_700P
             if (!IsBootloaderStarted)
                 return Result.BtlNotRunning;
 
-            if (ispMaster.EraseFlashMemory(flashArea) == IspCommError.SUCCESS)
+            if (ispMaster.EraseFlashMemory(flashArea) == IspMaster.IspResult.ISP_RES_OK)
             {
                 result = Result.Ok;
             }
@@ -327,7 +326,7 @@ namespace Update_700P
                             percent = (rcnt++ * 100) / numberOfRecords;
                             UpdateProgress.Report(new UpdateProgressEventArgs(writeEvent, percent));
                            
-                            if (ispMaster.WriteToFlashMemory(record.data, record.address, record.dataLen) != IspCommError.SUCCESS)
+                            if (ispMaster.WriteToFlashMemory(record.data, record.address, record.dataLen) != IspMaster.IspResult.ISP_RES_OK)
                             {
                                 result = Result.WritingErr;
                                 break;  // stop session
