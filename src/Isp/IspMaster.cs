@@ -580,7 +580,8 @@ namespace Isp
                         break;
 
                     default:
-                        secFlashArea.SetByBuffer(outBuffer);
+                        if (result == IspResult.ISP_RES_OK)
+                            secFlashArea.SetByBuffer(outBuffer);
                         return result;
                 }
 
@@ -642,6 +643,7 @@ namespace Isp
             int NUMBER_OF_CRC_TRIES = 2;
             int NUMBER_OF_READ_TRIES = 2;
             int NUMBER_OF_TIMEOUT_TRIES = 2;
+            int NUMBER_OF_DATA_TIMEOUT_TRIES = 3;
 
             // FLASH beschreiben
             do
@@ -673,7 +675,7 @@ namespace Isp
                         break;
 
                     case IspResult.ISP_RES_NOANSWER:
-                        NUMBER_OF_TIMEOUT_TRIES--;
+                        NUMBER_OF_DATA_TIMEOUT_TRIES--;
                         break;
 
                     case IspResult.ISP_RES_ERR_CRC:
@@ -686,7 +688,7 @@ namespace Isp
 
             } while ((NUMBER_OF_CRC_TRIES > 0) &&
                      (NUMBER_OF_READ_TRIES > 0) &&
-                     (NUMBER_OF_TIMEOUT_TRIES > 0));
+                     (NUMBER_OF_DATA_TIMEOUT_TRIES > 0));
             
             return result;
         }
@@ -697,12 +699,13 @@ namespace Isp
             IspResult result = SendCommand(Command.CMD_ERASE, ERASE_TYPE_AREA, (byte)flashArea);
             if (result == IspResult.ISP_RES_OK)
             {
-                int timeout = 20; // 2 Sekunden auf Antwort warten
+                const int eraseTimeout = 20; // 2 Sekunden auf Antwort warten
+                int timeout = eraseTimeout;
                 int progress;
 
                 do
                 {
-                    progress = (((TimerReloadTime - timeout) * TimerReloadTime) / TimerReloadTime);
+                    progress = (((eraseTimeout - timeout) * 100) / eraseTimeout);
                     EraseProgress(this, new EraseProgressEventArgs(flashArea, progress));
                     result = GetResponse(TimerReloadTime);
                 } while (--timeout > 0 && result == IspResult.ISP_RES_NOANSWER);

@@ -68,12 +68,11 @@ namespace Types
         }
 
         /// <summary>
-        /// The comparisons are strict, so ranges that share only an endpoint do not intersect:
-        /// [0,10] and [10,20] give 0 &lt; 20 but 10 &gt; 10 is false.
+        /// Both bounds are inclusive, so ranges that share only an endpoint intersect.
         /// </summary>
         public bool IntersectsRange(AddressRange other)
         {
-            return (Lower < other.Upper && Upper > other.Lower);
+            return (Lower <= other.Upper && Upper >= other.Lower);
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 /*
  * What UpdateProcess reads from the bootloader: its version and the secure flash bounds. SecArea
- * starts empty, so the device data can be read even where the bounds could not be.
+ * starts empty until a connect reads the bounds.
  */
 namespace Update_700P
 {

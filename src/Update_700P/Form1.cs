@@ -581,6 +581,7 @@ namespace Update_700P
             catch (Exception)
             {
                 lastProcessResult = false;
+                SetNextUpdateState();
             }
         }
 
@@ -605,6 +606,8 @@ namespace Update_700P
             catch
             {
                 lastProcessResult = false;
+                this.portName = "";
+                SetNextUpdateState();
             }
         }
 
@@ -624,28 +627,35 @@ namespace Update_700P
         private string SearchDeviceTask(string portName)
         {
             UpdateProcess process = new UpdateProcess();
-            if (string.IsNullOrEmpty(portName))
+            try
             {
-                int index;
-                if (SearchDeviceOnUSB(process, out index))
+                if (string.IsNullOrEmpty(portName))
                 {
-                    return index.ToString();
+                    int index;
+                    if (SearchDeviceOnUSB(process, out index))
+                    {
+                        return index.ToString();
+                    }
+                    string port;
+                    if (SearchDeviceOnCOM(process, out port))
+                    {
+                        return port;
+                    }
                 }
-                string port;
-                if (SearchDeviceOnCOM(process, out port))
+                else
                 {
-                    return port;
+                    UpdateProcess.Result rv_Result = process.ConnectBootLoader(portName);
+                    if (rv_Result == UpdateProcess.Result.Ok)
+                    {
+                        this._registerData = process.RegisterData;
+                        process.DisconnectBootloader();
+                        return portName;
+                    }
                 }
             }
-            else
+            finally
             {
-                UpdateProcess.Result rv_Result = process.ConnectBootLoader(portName);
-                if (rv_Result == UpdateProcess.Result.Ok)
-                {
-                    this._registerData = process.RegisterData;
-                    process.DisconnectBootloader();
-                    return portName;
-                }
+                process.DisconnectBootloader();
             }
             return null;
         }
@@ -707,12 +717,12 @@ namespace Update_700P
                     if (rv_Result == UpdateProcess.Result.Ok)
                     {
                         rv_Result = process.WriteSrecFile(fileName);
-                        process.DisconnectBootloader();
                     }
                 }
                 finally
                 {
                     Thread.CurrentThread.Priority = ThreadPriority.Normal;
+                    process.DisconnectBootloader();
                 }
             }
             return rv_Result;

@@ -44,6 +44,7 @@ namespace Update_700P
                     len = (int)(Size - (address - StartAddress));
 
                 Array.Copy(data, 0, _content, address - StartAddress, len);
+                rv_Success = true;
             }
 
             return rv_Success;

@@ -113,7 +113,8 @@ namespace Update_700P
                     {
                         IsBootloaderStarted = true;
                         result = _loadBootloaderInfo();    // read bootloader info
-                        result = _readDeviceInfo();        // read device info
+                        if (result == Result.Ok)
+                            result = _readDeviceInfo();        // read device info
                     }
                     else
                     {
@@ -316,6 +317,7 @@ namespace Update_700P
                 SRec.SRecordStructure record;
 
                 int rcnt = 0;
+                using (prgFile)
                 while (!prgFile.EndOfStream)
                 {
                     record = srec.Read(prgFile);                // read single record
@@ -391,6 +393,7 @@ namespace Update_700P
                 MemoryImage firmware = new MemoryImage(0xFF8000, 24);
                 Types.AddressRange flashReadArea = new AddressRange(0xFF8000, 24);
 
+                using (prgFile)
                 while (!prgFile.EndOfStream)
                 {
                     // read single record
@@ -448,6 +451,7 @@ namespace Update_700P
             FileCheckState fileCheckState = FileCheckState.FileOk;
 
             numberOfRecords = 0;
+            using (prgFile)
             while (!prgFile.EndOfStream)
             {
                 record = srec.Read(prgFile);            // read single record

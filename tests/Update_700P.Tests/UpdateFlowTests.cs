@@ -37,6 +37,16 @@ namespace Update_700P.Tests
             Assert.Equal("The update failed.", RunAuto(firmware));
         }
 
+        [Theory]
+        [InlineData("silent=24")]   // the device takes the written data but never answers it
+        [InlineData("fail=56")]     // the cable is pulled as the erase starts
+        public void DeviceFailingDuringTheUpdateFailsIt(string fault)
+        {
+            TestFiles.Device(0x10A0, fault);
+
+            Assert.Equal("The update failed.", RunAuto(TestFiles.Firmware("EAE1096")));
+        }
+
         [Fact]
         public void FirmwareForAnotherProductIsRefused()
         {
@@ -49,6 +59,14 @@ namespace Update_700P.Tests
         public void NoDeviceShowsThePortError()
         {
             Environment.SetEnvironmentVariable("FTD2XX_DEVICES", null);
+
+            Assert.Equal("No device was found.", RunAuto(TestFiles.Firmware("EAE1096")));
+        }
+
+        [Fact]
+        public void CablePulledWhileSearchingShowsThePortError()
+        {
+            TestFiles.Device(0x10A0, "fail=232");
 
             Assert.Equal("No device was found.", RunAuto(TestFiles.Firmware("EAE1096")));
         }

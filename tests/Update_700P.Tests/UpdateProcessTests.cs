@@ -44,10 +44,12 @@ namespace Update_700P.Tests
         }
 
         [Fact]
-        public void NoDeviceFileGivesNoConnection()
+        public void NoDeviceOrNoBootloaderInfoGivesNoConnection()
         {
             Environment.SetEnvironmentVariable("FTD2XX_DEVICES", null);
+            Assert.Equal(UpdateProcess.Result.ComErr, new UpdateProcess().ConnectBootLoader("0"));
 
+            TestFiles.Device(0x10A0, "silent=88");    // version and areas never answered
             Assert.Equal(UpdateProcess.Result.ComErr, new UpdateProcess().ConnectBootLoader("0"));
         }
 
