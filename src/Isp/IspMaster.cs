@@ -111,30 +111,30 @@ namespace Isp
         {
             IspResult result = IspResult.ISP_RES_UNKNOWN;
                         
-            if(data[0] != 0xA8)
+            if(data[0] != (byte)Command.CMD_RESPONSE)
             {
                 return IspResult.ISP_RES_ERR_PROTOCOL;
             }
 
             switch(data[1])  
             {
-                case (byte)'1':
+                case (byte)Response.RES_OK:
                     result = IspResult.ISP_RES_OK;
                     break;
 
-                case (byte)'0':
+                case (byte)Response.RES_ASK:
                     result = IspResult.ISP_RES_OK;
                     break;
 
-                case (byte)'4':
+                case (byte)Response.RES_ERR:
                     result = IspResult.ISP_RES_CMD_ERR;
                     break;
 
-                case (byte)'5':
+                case (byte)Response.RES_CRC_ERR:
                     result = IspResult.ISP_RES_ERR_CRC;
                     break;
 
-                case (byte)'3':
+                case (byte)Response.RES_WRITE_ERR:
                     result = IspResult.ISP_RES_ERR_WRITE_DATA;
                     break;
 
@@ -295,7 +295,7 @@ namespace Isp
 
                 if (result == IspResult.ISP_RES_OK)
                 {
-                    if ((size == 2) && (seg_data_in[0] == 0xA8))
+                    if ((size == 2) && (seg_data_in[0] == (byte)Command.CMD_RESPONSE))
                     {
                         result = EvaluateResponse(seg_data_in);
                     }
@@ -303,7 +303,7 @@ namespace Isp
                     {
                         result = IspResult.ISP_RES_ERR_READ_DATA;
                     }
-                    else if (seg_data_in[0] != 0x18)
+                    else if (seg_data_in[0] != (byte)Command.CMD_DATA)
                     {
                         result = IspResult.ISP_RES_ERR_PROTOCOL;
                     }
@@ -379,7 +379,7 @@ namespace Isp
             {
                 seg_length = data_length > seg_buf_length ? seg_buf_length : data_length;
 
-                seg_buf[0] = 0x18;
+                seg_buf[0] = (byte)Command.CMD_DATA;
                 seg_buf[1] = cntr;
                 Array.Copy(segDataOut, data_out_p, seg_buf, 2, seg_length);
                 if ((result = Write(seg_buf, seg_length + 2)) == IspResult.ISP_RES_OK)
@@ -556,7 +556,7 @@ namespace Isp
             int NUMBER_OF_CRC_TRIES = 2;
             int NUMBER_OF_READ_TRIES = 2;
             int NUMBER_OF_TIMEOUT_TRIES = 2;
-            byte[] outBuffer = new byte[16];
+            byte[] outBuffer = new byte[SecFlashArea.bufferSize];
 
             do
             {

@@ -177,7 +177,7 @@ namespace Update_700P
             byte[] version = new byte[500];
             if (ispMaster.GetBootloaderVersion(ref version) == IspMaster.IspResult.ISP_RES_OK)
             {
-                Bootloader.Version = System.Text.Encoding.ASCII.GetString(version, 0, 11).TrimEnd('\0');
+                Bootloader.Version = System.Text.Encoding.ASCII.GetString(version, 0, IspMaster.BTL_SOFTWARE_VERSION_LENGTH).TrimEnd('\0');
                 SecFlashArea secArea = new SecFlashArea();
                 if (ispMaster.GetSecureFlashArea(ref secArea) == IspMaster.IspResult.ISP_RES_OK)
                 {
@@ -323,7 +323,7 @@ namespace Update_700P
                     record = srec.Read(prgFile);                // read single record
                     if (srec.Status == ErrCode.ErrCode_OK)      // record is ok
                     {
-                        if ((record.type >= 1) && (record.type <= 3))
+                        if ((record.type >= (int)SRecType.Type_S1) && (record.type <= (int)SRecType.Type_S3))
                         {
                             percent = (rcnt++ * 100) / numberOfRecords;
                             UpdateProgress.Report(new UpdateProgressEventArgs(writeEvent, percent));
@@ -402,7 +402,7 @@ namespace Update_700P
                     // record is ok
                     if (srec.Status == ErrCode.ErrCode_OK)
                     {
-                        if ((record.type >= 1) && (record.type <= 3))
+                        if ((record.type >= (int)SRecType.Type_S1) && (record.type <= (int)SRecType.Type_S3))
                         {
                             AddressRange recordRange = new AddressRange(record.address, record.dataLen);
                             if (flashReadArea.IntersectsRange(recordRange))
@@ -457,7 +457,7 @@ namespace Update_700P
                 record = srec.Read(prgFile);            // read single record
                 if (srec.Status == ErrCode.ErrCode_OK)  // record is ok
                 {
-                    if ((record.type >= 1) && (record.type <= 3))
+                    if ((record.type >= (int)SRecType.Type_S1) && (record.type <= (int)SRecType.Type_S3))
                     {
                         AddressRange recordRange = new AddressRange(record.address, record.dataLen);
 
