@@ -7,7 +7,7 @@ namespace Isp
 {
     class Crc
     {
-        const ushort MTT = 0x1021;
+        const ushort POLYNOMIAL = 0x1021;
 
         static uint crc_upd(uint crc, uint data)
         {
@@ -23,7 +23,7 @@ namespace Isp
                 {
                     if (((crc ^ data) & 0x8000) > 0)
                     {
-                        crc = (crc << 1) ^ MTT;
+                        crc = (crc << 1) ^ POLYNOMIAL;
                     }
                     else
                     {

@@ -76,10 +76,10 @@ namespace Isp
         private bool LoadFtdiDriver()
         {
             uint count = 0;
-            FTD2XX_NET.FTDI.FT_STATUS LoadDriver;
+            FTD2XX_NET.FTDI.FT_STATUS status;
             ftdiPort = new FTD2XX_NET.FTDI();
-            LoadDriver = ftdiPort.GetNumberOfDevices(ref count);
-            if (LoadDriver == FTDI.FT_STATUS.FT_OTHER_ERROR)
+            status = ftdiPort.GetNumberOfDevices(ref count);
+            if (status == FTDI.FT_STATUS.FT_OTHER_ERROR)
             {
                  ftdiPort = null;
                  return false; 
@@ -96,11 +96,11 @@ namespace Isp
         {
             /* Test if driver is installed */
             uint count = 0;
-            FTD2XX_NET.FTDI.FT_STATUS LoadDriver;
-            FTD2XX_NET.FTDI gDriver = new FTD2XX_NET.FTDI();
-            LoadDriver = gDriver.GetNumberOfDevices(ref count);
+            FTD2XX_NET.FTDI.FT_STATUS status;
+            FTD2XX_NET.FTDI driver = new FTD2XX_NET.FTDI();
+            status = driver.GetNumberOfDevices(ref count);
             
-            if (LoadDriver == FTDI.FT_STATUS.FT_OTHER_ERROR)
+            if (status == FTDI.FT_STATUS.FT_OTHER_ERROR)
                 return false;
             
             return true;
@@ -112,9 +112,9 @@ namespace Isp
         public static int GetNumberOfFtdiDevices()
         {
             uint count = 0;
-            FTD2XX_NET.FTDI.FT_STATUS LoadDriver;
-            FTD2XX_NET.FTDI gDriver = new FTD2XX_NET.FTDI();
-            LoadDriver = gDriver.GetNumberOfDevices(ref count);
+            FTD2XX_NET.FTDI.FT_STATUS status;
+            FTD2XX_NET.FTDI driver = new FTD2XX_NET.FTDI();
+            status = driver.GetNumberOfDevices(ref count);
 
             return (int)count;
         }

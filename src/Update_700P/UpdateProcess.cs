@@ -100,8 +100,8 @@ namespace Update_700P
                 {
                     try
                     {
-                        uint ftdiSerial = Convert.ToUInt32(port);
-                        IsComPortOpen = ispMaster.OpenFTDIPort(ftdiSerial, 115200);
+                        uint ftdiIndex = Convert.ToUInt32(port);
+                        IsComPortOpen = ispMaster.OpenFTDIPort(ftdiIndex, 115200);
                     }
                     catch { }
                 }
@@ -270,7 +270,7 @@ namespace Update_700P
             UpdateEvent writeEvent = UpdateEvent.Event_Writing_Main;
 
             int percent = 0;                                    // progress in percent [%]
-            FlashArea eraseType = FlashArea.MainFlash;          // target memory area [main/data/boot]
+            FlashArea eraseArea = FlashArea.MainFlash;          // target memory area [main/data/boot]
 
             // bootloader have to be run
             if (!IsBootloaderStarted)
@@ -280,13 +280,13 @@ namespace Update_700P
             switch (CheckRecordFile(fileName))
             {
                 case FileCheckState.FileOk:
-                    eraseType = FlashArea.MainFlash; 
+                    eraseArea = FlashArea.MainFlash; 
                     writeEvent = UpdateEvent.Event_Writing_Main;
                     result = Result.Ok;
                     break;
 
                 case FileCheckState.FileContainsBtlCode:
-                    eraseType = FlashArea.BootFlash; 
+                    eraseArea = FlashArea.BootFlash; 
                     writeEvent = UpdateEvent.Event_Writing_Boot;
                     result = Result.Ok;
                     break; 
@@ -302,7 +302,7 @@ namespace Update_700P
             }
 
             // erase flash memory (main/data/boot)
-            if ((result == Result.Ok) && (_eraseFlash(eraseType) != Result.Ok))
+            if ((result == Result.Ok) && (_eraseFlash(eraseArea) != Result.Ok))
             {
                 result = Result.ErasingErr;
             }
@@ -446,7 +446,7 @@ namespace Update_700P
             SRec.SRecordStructure record;
 
             AddressRange btlRange = new AddressRange(Bootloader.SecArea.btlLow, Bootloader.SecArea.btlHigh);
-            AddressRange appRange = new AddressRange(Bootloader.SecArea.datLow, Bootloader.SecArea.datHigh);
+            AddressRange dataRange = new AddressRange(Bootloader.SecArea.datLow, Bootloader.SecArea.datHigh);
 
             FileCheckState fileCheckState = FileCheckState.FileOk;
 
@@ -467,7 +467,7 @@ namespace Update_700P
                             fileCheckState = FileCheckState.FileContainsBtlCode;
                         }
 
-                        if (appRange.IntersectsRange(recordRange))
+                        if (dataRange.IntersectsRange(recordRange))
                         {
                             // file contains secure flash area
                             fileCheckState = FileCheckState.FileContainsSecFlash;
