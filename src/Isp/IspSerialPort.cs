@@ -112,9 +112,8 @@ namespace Isp
         public static int GetNumberOfFtdiDevices()
         {
             uint count = 0;
-            FTD2XX_NET.FTDI.FT_STATUS status;
             FTD2XX_NET.FTDI driver = new FTD2XX_NET.FTDI();
-            status = driver.GetNumberOfDevices(ref count);
+            driver.GetNumberOfDevices(ref count);
 
             return (int)count;
         }

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using UpdateErrorCode = System.UInt32;
 using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
@@ -32,7 +31,6 @@ namespace Update_700P
         }
 
         private ResourceManager res_man;    // declare Resource manager to access to specific cultureinfo
-        private CultureInfo cul;            // declare culture info
 
         UpdateState updateState;            // actuall update state
         bool lastProcessResult;             // last process result
