@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
